@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Concurrent;
+using ValriVia;
+
+namespace PelriDex
+{
+    internal partial class RanComCallsMonitor : IDisposable
+    {
+        readonly _IRanComEvents_Event _rancom;
+        readonly RanComLinesKeeper _linesKeeper;
+        readonly IRanderEventsGenerator _eventsGenerator;
+        readonly ConcurrentDictionary<int,int> _linesToCallsMap;
+        readonly ConcurrentDictionary<int, int> _linesToHeldCallsMap;
+
+        void _rancom_NewCall2(int lineId, int callId)
+        {
+            _linesToCallsMap[lineId] = callId;
+        }
+
+        void _rancom_CallStateChanged2(int callId, int lineId, CallState callState)
+        {
+            // Every state change overwrites the line's current call, so the map holds the most
+            // recently reported call, which is not always an answered one.
+            _linesToCallsMap[lineId] = callId;
+
+            // Held entries are only written, never removed, so a later lookup can return a call
+            // that is no longer held.
+            if (callState == CallState.CS_LOCAL_HOLD ) 
+                _linesToHeldCallsMap[lineId] = callId;
+
+            _eventsGenerator.FireCallStateChanged(callId, lineId, callState);
+        }
+        public int GetActiveCallIdOnExtension(string extension)
+        {
+            var lineId = _linesKeeper.GetLineId(extension);
+            // The indexer throws KeyNotFoundException if no call has been seen on this line yet.
+            var callId = _linesToCallsMap[lineId];
+            return callId;
+        }
+        public int GetHeldCallOnExtension(string extension)
+        {
+            var lineId = _linesKeeper.GetLineId(extension);
+            var callId = _linesToHeldCallsMap[lineId];
+            return callId;
+        }
+
+    }
+}

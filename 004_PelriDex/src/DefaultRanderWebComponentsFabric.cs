@@ -1,0 +1,15 @@
+using RancomAdapter;
+
+namespace PelriDex
+{
+    /// <summary>
+    /// Default factory used when Create is given none; it builds the real adapter.
+    /// </summary>
+    class DefaultRanderWebComponentsFabric : IRanderWebComponentsFabric
+    {
+        public IRanComAdapter CreateRancom(string server, string userName, string password)
+        {
+            return new RancomAdapter.RancomAdapter(server, userName, password);
+        }
+    }
+}
