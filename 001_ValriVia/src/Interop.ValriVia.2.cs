@@ -224,6 +224,10 @@ namespace ValriVia
 
     [MethodImpl(MethodImplOptions.InternalCall), DispId(53)]
     public virtual extern void ClearReminder([In] int line_id);
+
+    public virtual extern event _IRanComEvents_NewCall2EventHandler NewCall2;
+
+    public virtual extern event _IRanComEvents_CallStateChanged2EventHandler CallStateChanged2;
   }
 
   /// <summary>

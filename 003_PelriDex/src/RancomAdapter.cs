@@ -87,10 +87,13 @@ namespace PelriDex
 
         public void Dispose()
         {
+            _callsMonitor.Dispose();
             _linesKpper.Dispose();
             _rancomConnectionWatcher.Dispose();
             _rancom.Disconnect();
-            Marshal.ReleaseComObject(_rancom);
+            // The stand-in phone system off Windows is no COM object.
+            if (Marshal.IsComObject(_rancom))
+                Marshal.ReleaseComObject(_rancom);
         }
     }
 }

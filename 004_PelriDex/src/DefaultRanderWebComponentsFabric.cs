@@ -1,5 +1,3 @@
-using RancomAdapter;
-
 namespace PelriDex
 {
     /// <summary>
@@ -9,7 +7,7 @@ namespace PelriDex
     {
         public IRanComAdapter CreateRancom(string server, string userName, string password)
         {
-            return new RancomAdapter.RancomAdapter(server, userName, password);
+            return new RancomAdapter(server, userName, password);
         }
     }
 }

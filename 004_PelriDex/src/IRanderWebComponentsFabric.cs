@@ -1,5 +1,3 @@
-using RancomAdapter;
-
 namespace PelriDex
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using RanderWebApi;
-
 namespace PelriDex
 {
     /// <summary>

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Owin.Hosting;
 using Owin;
-using RancomAdapter;
-using RanderWebApi;
-using RanderWebEvents;
 using StaticFilesHoster;
 
 namespace PelriDex
@@ -28,10 +25,10 @@ namespace PelriDex
             _handlers.Add(hostingProvider);
 
             var authenticator = new RanderCredentialsAuthenticator(config.Login, config.Password);
-            var rwapi = new RanderWebApi.RanderWebApi(_rancom, authenticator);
+            var rwapi = new CyneRio(_rancom, authenticator);
             _handlers.Add(rwapi);
 
-            var rwebevents = new RanderWebEvents.RanderWebEvents(_rancom);
+            var rwebevents = new SellaVia(_rancom);
             _handlers.Add(rwebevents);
 
              

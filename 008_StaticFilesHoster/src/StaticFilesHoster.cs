@@ -2,7 +2,7 @@ using System;
 using Microsoft.Owin.FileSystems;
 using Microsoft.Owin.StaticFiles;
 using Owin;
-using DaldarenWeb;
+using PelriDex;
 
 namespace StaticFilesHoster
 {
