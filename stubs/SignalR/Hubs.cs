@@ -158,7 +158,8 @@ namespace Microsoft.AspNet.SignalR.Infrastructure
         public static void Abort(string connectionId)
         {
             Connection connection;
-            Open.TryRemove(connectionId, out connection);
+            if (Open.TryRemove(connectionId, out connection))
+                connection.Close();
             foreach (var members in Groups.Values)
                 members.TryRemove(connectionId, out _);
         }
@@ -205,6 +206,15 @@ namespace Microsoft.AspNet.SignalR.Infrastructure
                 _messages.Add(message);
                 _arrived.TrySetResult(true);
             }
+        }
+
+        /// <summary>
+        /// Ends the poll that waits, if any.
+        /// </summary>
+        public void Close()
+        {
+            lock (_messages)
+                _arrived.TrySetResult(true);
         }
 
         /// <summary>
