@@ -18,19 +18,17 @@ namespace Backend.Tests
 {
     /// <summary>
     /// The back end as Program starts it, from a config.xml on a free port in the working folder;
-    /// the adapter that the default fabric makes is kept, with the call states it raises.
+    /// without a fabric given, the adapter that the default fabric makes is kept, with the call
+    /// states it raises.
     /// </summary>
     internal sealed class TestServer : IRanderWebComponentsFabric, IDisposable
     {
-        private readonly IRanderWebComponentsFabric _fabric;
-
         public TestServer(IRanderWebComponentsFabric fabric = null)
         {
-            _fabric = fabric ?? new DefaultRanderWebComponentsFabric();
             Port = WriteConfig();
             Url = $"http://127.0.0.1:{Port}/";
             Http = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = new Uri(Url) };
-            Builder = RanderWebBuilder.Create(this);
+            Builder = RanderWebBuilder.Create(fabric ?? this);
         }
 
         public int Port { get; }
@@ -42,7 +40,7 @@ namespace Backend.Tests
 
         public IRanComAdapter CreateRancom(string server, string userName, string password)
         {
-            Adapter = _fabric.CreateRancom(server, userName, password);
+            Adapter = new DefaultRanderWebComponentsFabric().CreateRancom(server, userName, password);
             Adapter.CallStateChanged += (sender, e) => { lock (Events) Events.Add(e); };
             return Adapter;
         }
