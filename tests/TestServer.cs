@@ -23,26 +23,24 @@ namespace Backend.Tests
     /// </summary>
     internal sealed class TestServer : IRanderWebComponentsFabric, IDisposable
     {
+        private readonly RanderWebBuilder _builder;
+        private readonly List<CallStateChangedEventArgs> _events = new List<CallStateChangedEventArgs>();
+
         public TestServer(IRanderWebComponentsFabric fabric = null)
         {
-            Port = WriteConfig();
-            Url = $"http://127.0.0.1:{Port}/";
+            Url = $"http://127.0.0.1:{WriteConfig()}/";
             Http = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = new Uri(Url) };
-            Builder = RanderWebBuilder.Create(fabric ?? this);
+            _builder = RanderWebBuilder.Create(fabric ?? this);
         }
 
-        public int Port { get; }
         public string Url { get; }
         public HttpClient Http { get; }
-        public RanderWebBuilder Builder { get; }
-        public IRanComAdapter Adapter { get; private set; }
-        public List<CallStateChangedEventArgs> Events { get; } = new List<CallStateChangedEventArgs>();
 
         public IRanComAdapter CreateRancom(string server, string userName, string password)
         {
-            Adapter = new DefaultRanderWebComponentsFabric().CreateRancom(server, userName, password);
-            Adapter.CallStateChanged += (sender, e) => { lock (Events) Events.Add(e); };
-            return Adapter;
+            var adapter = new DefaultRanderWebComponentsFabric().CreateRancom(server, userName, password);
+            adapter.CallStateChanged += (sender, e) => { lock (_events) _events.Add(e); };
+            return adapter;
         }
 
         public static int WriteConfig()
@@ -91,13 +89,13 @@ namespace Backend.Tests
 
         public List<CallStateChangedEventArgs> EventsSnapshot()
         {
-            lock (Events) return Events.ToList();
+            lock (_events) return _events.ToList();
         }
 
         public void Dispose()
         {
             Http.Dispose();
-            Builder.Dispose();
+            _builder.Dispose();
         }
 
         public static void WaitFor(Func<bool> condition)
