@@ -1,10 +1,9 @@
-using System;
 using System.Collections.Concurrent;
 using ValriVia;
 
 namespace PelriDex
 {
-    internal partial class RanComCallsMonitor : IDisposable
+    internal partial class RanComCallsMonitor
     {
         public RanComCallsMonitor(_IRanComEvents_Event rancom, RanComLinesKeeper linesKeeper, IRanderEventsGenerator eventsGenerator)
         {

@@ -47,7 +47,8 @@ namespace Microsoft.Owin.Security
             using (var aes = Aes.Create())
             {
                 aes.Key = EncryptionKey;
-                var cipher = aes.CreateEncryptor().TransformFinalBlock(plain.ToArray(), 0, plain.ToArray().Length);
+                var bytes = plain.ToArray();
+                var cipher = aes.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length);
                 var data = aes.IV.Concat(cipher).ToArray();
                 var signature = new HMACSHA256(SigningKey).ComputeHash(data);
                 return Convert.ToBase64String(data.Concat(signature).ToArray()).TrimEnd('=').Replace('+', '-').Replace('/', '_');
