@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNet.SignalR.Client;
+using Microsoft.AspNet.SignalR.Client.Http;
 using Xunit;
 
 namespace Backend.Tests
@@ -23,7 +24,8 @@ namespace Backend.Tests
             using (var connection = new HubConnection(_server.Url))
             {
                 connection.CreateHubProxy("DaldarenHub");
-                await Assert.ThrowsAnyAsync<Exception>(() => connection.Start());
+                var error = await Assert.ThrowsAsync<HttpClientException>(() => connection.Start());
+                Assert.Contains("401", error.Message);
             }
         }
 
