@@ -117,11 +117,6 @@ namespace Microsoft.Owin.Hosting
                 { "owin.RequestBody", request.InputStream },
                 { "owin.ResponseHeaders", body.Headers },
                 { "owin.ResponseBody", body },
-                { "server.RemoteIpAddress", request.RemoteEndPoint.Address.ToString() },
-                { "server.RemotePort", request.RemoteEndPoint.Port.ToString() },
-                { "server.LocalIpAddress", request.LocalEndPoint.Address.ToString() },
-                { "server.LocalPort", request.LocalEndPoint.Port.ToString() },
-                { "server.IsLocal", request.IsLocal },
                 { "server.OnSendingHeaders", new Action<Action<object>, object>(body.OnSendingHeaders) },
             };
             var context = new OwinContext(environment);
