@@ -127,7 +127,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void TheMonitorFollowsTheLatestCallOfALineAndKeepsItsHeldCall()
+        public void TheMonitorFollowsTheLatestCallOfALineAndKeepsItsHeldCallWhileHeld()
         {
             var rancom = new RanComClass();
             var keeper = new RanComLinesKeeper(rancom);
@@ -145,9 +145,12 @@ namespace Backend.Tests
             Assert.NotEqual(fired.Last(), monitor.GetHeldCallOnExtension("101"));
             Assert.Equal(first, monitor.GetActiveCallIdOnExtension("102"));
 
+            rancom.Drop(monitor.GetHeldCallOnExtension("101"));
+            Assert.Throws<KeyNotFoundException>(() => monitor.GetHeldCallOnExtension("101"));
+
             monitor.Dispose();
             rancom.Dial2(keeper.GetLineId("102"), "101");
-            Assert.Equal(4, fired.Count);
+            Assert.Equal(6, fired.Count);
         }
 
         private class EventsGenerator : IRanderEventsGenerator

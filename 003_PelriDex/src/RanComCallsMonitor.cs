@@ -23,10 +23,12 @@ namespace PelriDex
             // recently reported call, which is not always an answered one.
             _linesToCallsMap[lineId] = callId;
 
-            // Held entries are only written, never removed, so a later lookup can return a call
-            // that is no longer held.
+            // A held entry is removed once its call reports any other state, so a later lookup
+            // never returns a call that is no longer held.
             if (callState == CallState.CS_LOCAL_HOLD ) 
                 _linesToHeldCallsMap[lineId] = callId;
+            else if (_linesToHeldCallsMap.TryGetValue(lineId, out var heldCallId) && heldCallId == callId)
+                _linesToHeldCallsMap.TryRemove(lineId, out _);
 
             _eventsGenerator.FireCallStateChanged(callId, lineId, callState);
         }

@@ -35,17 +35,22 @@ namespace PelriDex
 
         public void Dispose()
         {
-            // Reads the dictionary without the lock, so it must not overlap GetLineId calls.
-            foreach (var line in _openedLines.Values)
+            // Reads the dictionary under the lock, so it may overlap GetLineId calls.
+            lock (_lockObj)
             {
-                _rancom.CloseLine(line);
+                foreach (var line in _openedLines.Values)
+                {
+                    _rancom.CloseLine(line);
+                }
             }
         }
 
         public string GetLineName(int lineId)
         {
-            // Reverse lookup by scanning the values, unlocked; an unknown id gives a null key.
-            var name =_openedLines.FirstOrDefault(l => l.Value == lineId).Key;
+            // Reverse lookup by scanning the values under the lock; an unknown id gives a null key.
+            string name;
+            lock (_lockObj)
+                name =_openedLines.FirstOrDefault(l => l.Value == lineId).Key;
             if (name == null) return "N/A";
             return name;
         }

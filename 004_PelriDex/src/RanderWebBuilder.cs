@@ -71,12 +71,12 @@ namespace PelriDex
 
         public void Dispose()
         {
-            // The adapter is disposed before the handlers and the web app, so requests still
-            // arriving may reach a disposed adapter.
-            _rancom.Dispose();
+            // The web app and the handlers are disposed before the adapter, so no request or
+            // event still arriving reaches a disposed adapter.
+            _webApp.Dispose();
             foreach (var handler in _handlers)
                 handler.Dispose();
-            _webApp.Dispose();
+            _rancom.Dispose();
         }
     }
 }
