@@ -25,10 +25,10 @@ namespace PelriDex
             _handlers.Add(hostingProvider);
 
             var authenticator = new RanderCredentialsAuthenticator(config.Login, config.Password);
-            var rwapi = new CyneRio(_rancom, authenticator);
+            var rwapi = new RanderWebApi(_rancom, authenticator);
             _handlers.Add(rwapi);
 
-            var rwebevents = new SellaVia(_rancom);
+            var rwebevents = new RanderWebEvents(_rancom);
             _handlers.Add(rwebevents);
 
              

@@ -5,12 +5,12 @@ using Microsoft.Owin.Cors;
 
 namespace PelriDex
 {
-    public class SellaVia : IOwinHandler, IDisposable
+    public class RanderWebEvents : IOwinHandler, IDisposable
     {
         private readonly IRanComAdapter _ranComAdapter;
         private readonly DaldarenEventsWatcher _daldarenEventsWatcher;
 
-        public SellaVia(IRanComAdapter ranComAdapter)
+        public RanderWebEvents(IRanComAdapter ranComAdapter)
         {
             _ranComAdapter = ranComAdapter;
             _daldarenEventsWatcher = new DaldarenEventsWatcher(_ranComAdapter);

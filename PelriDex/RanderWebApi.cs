@@ -7,12 +7,12 @@ using System.Web.Http.Dispatcher;
 
 namespace PelriDex
 {
-    public class CyneRio : IOwinHandler, IDisposable
+    public class RanderWebApi : IOwinHandler, IDisposable
     {
         private readonly IRanComAdapter _ranCom;
         private readonly IAuthenticator _authenticator;
 
-        public CyneRio(IRanComAdapter ranCom, IAuthenticator authenticator)
+        public RanderWebApi(IRanComAdapter ranCom, IAuthenticator authenticator)
         {
             _ranCom = ranCom;
             _authenticator = authenticator;
