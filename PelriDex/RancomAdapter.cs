@@ -13,7 +13,7 @@ namespace PelriDex
         public event EventHandler<CallStateChangedEventArgs> CallStateChanged;
 
         private readonly RanCom _rancom;
-        private readonly RanComLinesKeeper _linesKpper;
+        private readonly RanComLinesKeeper _linesKeeper;
         private readonly RanComCallsMonitor _callsMonitor;
         private readonly RancomConnectionWatcher _rancomConnectionWatcher;
 
@@ -24,14 +24,14 @@ namespace PelriDex
             // The watcher thread starts here and makes the first connection in the background, so
             // the switch may not be connected yet when the constructor returns.
             _rancomConnectionWatcher = new RancomConnectionWatcher(rancom, server, userName, password);
-            _linesKpper = new RanComLinesKeeper(_rancom);
+            _linesKeeper = new RanComLinesKeeper(_rancom);
             // Passing this lets the monitor route switch events back through FireCallStateChanged.
-            _callsMonitor = new RanComCallsMonitor(rancom, _linesKpper, this);
+            _callsMonitor = new RanComCallsMonitor(rancom, _linesKeeper, this);
         }
 
         public void MakeCallFromExt(string fromExtension, string destNumber)
         {
-            var lineId = _linesKpper.GetLineId(fromExtension);
+            var lineId = _linesKeeper.GetLineId(fromExtension);
             _rancom.Dial2(lineId, destNumber);
         }
 
@@ -56,7 +56,7 @@ namespace PelriDex
         public void OpenLine(string extension)
         {
             // Opens the line and caches its id so later calls on this extension reuse it.
-            _linesKpper.GetLineId(extension);
+            _linesKeeper.GetLineId(extension);
         }
 
         public void CompleteTransfer(string extension)
@@ -75,7 +75,7 @@ namespace PelriDex
             var callStateChanged = CallStateChanged;
             if (callStateChanged == null) return;
             // Yields "N/A" when the line was not opened through this adapter.
-            var extension = _linesKpper.GetLineName(lineId);
+            var extension = _linesKeeper.GetLineName(lineId);
             var callInfo = _rancom.GetCallInfo2(callId);
             var args = new CallStateChangedEventArgs(extension, callState.ToString())
             {
@@ -88,7 +88,7 @@ namespace PelriDex
         public void Dispose()
         {
             _callsMonitor.Dispose();
-            _linesKpper.Dispose();
+            _linesKeeper.Dispose();
             _rancomConnectionWatcher.Dispose();
             _rancom.Disconnect();
             // The stand-in phone system off Windows is no COM object.

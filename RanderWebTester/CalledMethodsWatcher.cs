@@ -20,10 +20,10 @@ namespace RanderWebTester
             // Captured here so inserts run on the constructing thread's context; it must be built
             // on the UI thread, or this throws when that thread has no synchronization context.
             _taskScheduler = TaskScheduler.FromCurrentSynchronizationContext();
-            _rancomAdapter.MathodCalled += _rancomAdapter_MathodCalled;
+            _rancomAdapter.MethodCalled += _rancomAdapter_MethodCalled;
         }
 
-        private void _rancomAdapter_MathodCalled(object sender, MethodCalledEventArgs e)
+        private void _rancomAdapter_MethodCalled(object sender, MethodCalledEventArgs e)
         {
             // The timestamp is taken when the event is raised, not when the entry is inserted.
             var methodInfo = string.Format("{0} - {1}", DateTime.Now, e.MethodInfo);
@@ -40,7 +40,7 @@ namespace RanderWebTester
         public void Dispose()
         {
             // Unsubscribing lets the adapter stop holding this watcher.
-            _rancomAdapter.MathodCalled -= _rancomAdapter_MathodCalled;
+            _rancomAdapter.MethodCalled -= _rancomAdapter_MethodCalled;
         }
     }
 }

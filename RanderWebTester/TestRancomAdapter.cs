@@ -11,32 +11,32 @@ namespace RanderWebTester
     {
         public void MakeCallFromExt(string extension, string destNumber)
         {
-            OnMathodCalled(string.Format("MakeCallFromExt({0}, {1})", extension, destNumber));
+            OnMethodCalled(string.Format("MakeCallFromExt({0}, {1})", extension, destNumber));
         }
 
         public void AnswerCallOnExt(string extension)
         {
-            OnMathodCalled(string.Format("AnswerCallOnExt({0})", extension));
+            OnMethodCalled(string.Format("AnswerCallOnExt({0})", extension));
         }
 
         public void DropCallOnExt(string extension)
         {
-            OnMathodCalled(string.Format("DropCallOnExt({0})", extension));
+            OnMethodCalled(string.Format("DropCallOnExt({0})", extension));
         }
 
         public void TransferCallFromExt(string extension, string destNumber)
         {
-            OnMathodCalled(string.Format("TransferCallFromExt({0}, {1})", extension, destNumber));
+            OnMethodCalled(string.Format("TransferCallFromExt({0}, {1})", extension, destNumber));
         }
 
         public void OpenLine(string extension)
         {
-            OnMathodCalled(string.Format("OpenLine({0})", extension));
+            OnMethodCalled(string.Format("OpenLine({0})", extension));
         }
 
         public void CompleteTransfer(string extension)
         {
-            OnMathodCalled(string.Format("CompleteTransfer({0})", extension));
+            OnMethodCalled(string.Format("CompleteTransfer({0})", extension));
         }
 
         public int SubscribersCount
@@ -50,12 +50,12 @@ namespace RanderWebTester
         }
 
         public event EventHandler<CallStateChangedEventArgs> CallStateChanged;
-        public event EventHandler<MethodCalledEventArgs> MathodCalled;
+        public event EventHandler<MethodCalledEventArgs> MethodCalled;
 
         public virtual void FireCallStateChanged(string extension, string state, string phoneNumber)
         {
             // The phone number is not part of the logged text.
-            OnMathodCalled(string.Format("FireCallStateChanged({0}, {1})", extension, state));
+            OnMethodCalled(string.Format("FireCallStateChanged({0}, {1})", extension, state));
             // Copied to a local so a handler removed after the check cannot cause a null call.
             var handler = CallStateChanged;
             var eventArgs = new CallStateChangedEventArgs(extension, state)
@@ -71,9 +71,9 @@ namespace RanderWebTester
         {
         }
 
-        protected virtual void OnMathodCalled(string methodInfo)
+        protected virtual void OnMethodCalled(string methodInfo)
         {
-            var handler = MathodCalled;
+            var handler = MethodCalled;
             // With no listener, the call text is never built into event arguments.
             if (handler == null)
                 return;

@@ -112,11 +112,11 @@ namespace RanderWebTester
         /// <summary>
         /// Wraps a parameterless action in a RelayCommand that ignores its command parameter.
         /// </summary>
-        private static Lazy<ICommand> CreateLazyCommand(Action omCommandAction)
+        private static Lazy<ICommand> CreateLazyCommand(Action onCommandAction)
         {
             var lazyCommand = new Lazy<ICommand>(() => new RelayCommand(_ =>
             {
-                omCommandAction();
+                onCommandAction();
             }));
             return lazyCommand;
         }
