@@ -36,14 +36,12 @@ namespace PelriDex
         {
             var lineId = _linesKeeper.GetLineId(extension);
             // The indexer throws KeyNotFoundException if no call has been seen on this line yet.
-            var callId = _linesToCallsMap[lineId];
-            return callId;
+            return _linesToCallsMap[lineId];
         }
         public int GetHeldCallOnExtension(string extension)
         {
             var lineId = _linesKeeper.GetLineId(extension);
-            var callId = _linesToHeldCallsMap[lineId];
-            return callId;
+            return _linesToHeldCallsMap[lineId];
         }
 
     }

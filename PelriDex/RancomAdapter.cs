@@ -19,14 +19,13 @@ namespace PelriDex
 
         public RancomAdapter(string server, string userName, string password)
         {
-            var rancom = new RanComClass();
-            _rancom = rancom;
+            _rancom = new RanComClass();
             // The watcher thread starts here and makes the first connection in the background, so
             // the switch may not be connected yet when the constructor returns.
-            _rancomConnectionWatcher = new RancomConnectionWatcher(rancom, server, userName, password);
+            _rancomConnectionWatcher = new RancomConnectionWatcher(_rancom, server, userName, password);
             _linesKeeper = new RanComLinesKeeper(_rancom);
             // Passing this lets the monitor route switch events back through FireCallStateChanged.
-            _callsMonitor = new RanComCallsMonitor(rancom, _linesKeeper, this);
+            _callsMonitor = new RanComCallsMonitor(_rancom, _linesKeeper, this);
         }
 
         public void MakeCallFromExt(string fromExtension, string destNumber)

@@ -114,11 +114,10 @@ namespace RanderWebTester
         /// </summary>
         private static Lazy<ICommand> CreateLazyCommand(Action onCommandAction)
         {
-            var lazyCommand = new Lazy<ICommand>(() => new RelayCommand(_ =>
+            return new Lazy<ICommand>(() => new RelayCommand(_ =>
             {
                 onCommandAction();
             }));
-            return lazyCommand;
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
